@@ -88,6 +88,10 @@ namespace UDPMessager
                 {
                     this.Analyse(rawData);
                 }
+                else
+                {
+                    System.Threading.Thread.Sleep(1);
+                }
             }
         }
 

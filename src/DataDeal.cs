@@ -82,6 +82,10 @@ namespace UDPMessager
                 {
                     this.Deal(data);
                 }
+                else
+                {
+                    System.Threading.Thread.Sleep(1);
+                }
             }
         }
 

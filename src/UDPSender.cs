@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 
 namespace UDPMessager
@@ -49,7 +51,11 @@ namespace UDPMessager
         /// <param name="remoteIP"></param>
         public void SendObject(Msg msg, Object obj, string remoteIP, int remotePort)
         { 
-        
+            using (MemoryStream ms = new MemoryStream())
+            {
+                new BinaryFormatter().Serialize(ms, obj);
+                this._udpSocket.SendData(msg, ms.ToArray(), remoteIP, remotePort);
+            }
         }
 
         /// <summary>

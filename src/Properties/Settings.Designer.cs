@@ -17,5 +17,31 @@ namespace UDPMessager.Properties
         public Settings()
         {
         }
+
+        /// <summary>
+        /// 每个用户侦听并发送到的UDP端口
+        /// </summary>
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("11000")]
+        public int Port
+        {
+            get
+            {
+                return ((int)(this["Port"]));
+            }
+        }
+
+        /// <summary>
+        /// 登录、退出时广播的地址
+        /// </summary>
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("255.255.255.255")]
+        public string BroadcastIP
+        {
+            get
+            {
+                return ((string)(this["BroadcastIP"]));
+            }
+        }
     }
 }
