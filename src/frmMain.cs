@@ -43,6 +43,7 @@ namespace UDPMessager
             this._dataDeal.Logout += new LogoutEventHandler(_dataDeal_Logout);
             this._dataDeal.TxtMessageReceived += new TxtMessageReceivedEventHandler(_dataDeal_TxtMessageReceived);
             this._dataDeal.TxtMessageBack += new TxtMessageBackEventHandler(_dataDeal_TxtMessageBack);
+            this._dataDeal.AskSendFile += new AskSendFileEventHandler(_dataDeal_AskSendFile);
         }
 
         /// <summary>
@@ -88,6 +89,20 @@ namespace UDPMessager
         }
 
         /// <summary>
+        /// 对方请求发送文件：打开接收文件窗体
+        /// </summary>
+        void _dataDeal_AskSendFile(string remoteIP, int remotePort, string filename, long length, int uid)
+        {
+            this.BeginInvoke(new Action(() =>
+            {
+                ListViewItem item = FindUser(remoteIP, remotePort);
+                new frmReceiveFile(uid, length, remoteIP, remotePort,
+                    GetUserName(remoteIP, remotePort), item == null ? "" : item.SubItems[1].Text,
+                    filename, _udpSender, _dataDeal).Show();
+            }));
+        }
+
+        /// <summary>
         /// 加入在线用户列表，以IP和端口为键
         /// </summary>
         /// <param name="remoteName">用户名|机器名</param>
@@ -107,8 +122,17 @@ namespace UDPMessager
         /// </summary>
         private string GetUserName(string remoteIP, int remotePort)
         {
+            ListViewItem item = FindUser(remoteIP, remotePort);
+            return item == null ? remoteIP : item.Text;
+        }
+
+        /// <summary>
+        /// 按IP和端口查找在线用户，不在列表中时为null
+        /// </summary>
+        private ListViewItem FindUser(string remoteIP, int remotePort)
+        {
             ListViewItem[] items = listView1.Items.Find(remoteIP + ":" + remotePort, false);
-            return items.Length > 0 ? items[0].Text : remoteIP;
+            return items.Length > 0 ? items[0] : null;
         }
 
         /// <summary>
@@ -124,20 +148,48 @@ namespace UDPMessager
         /// </summary>
         private void button1_Click(object sender, EventArgs e)
         {
-            if (listView1.SelectedItems.Count == 0)
-            {
-                MessageBox.Show("请先选择一个在线用户！");
-                return;
-            }
+            ListViewItem item = GetSelectedUser();
             string txtMsg = textBox2.Text;
-            if (txtMsg.Trim() == "")
+            if (item == null || txtMsg.Trim() == "")
             {
                 return;
             }
-            ListViewItem item = listView1.SelectedItems[0];
             _udpSender.SendString(Msg.ZMsg3, txtMsg, item.SubItems[2].Text, (int)item.Tag);
             AddMessage("我对 " + item.Text + " 说：" + txtMsg);
             textBox2.Clear();
+        }
+
+        /// <summary>
+        /// 选择文件发送给选中的用户
+        /// </summary>
+        private void button2_Click(object sender, EventArgs e)
+        {
+            ListViewItem item = GetSelectedUser();
+            if (item == null)
+            {
+                return;
+            }
+            using (OpenFileDialog ofd = new OpenFileDialog())
+            {
+                if (ofd.ShowDialog() == DialogResult.OK)
+                {
+                    new frmSendFile(item.SubItems[2].Text, (int)item.Tag, item.Text, item.SubItems[1].Text,
+                        ofd.FileName, _udpSender, _dataDeal).Show();
+                }
+            }
+        }
+
+        /// <summary>
+        /// 得到选中的用户，没有选中时提示
+        /// </summary>
+        private ListViewItem GetSelectedUser()
+        {
+            if (listView1.SelectedItems.Count == 0)
+            {
+                MessageBox.Show("请先选择一个在线用户！");
+                return null;
+            }
+            return listView1.SelectedItems[0];
         }
 
         /// <summary>

@@ -275,7 +275,7 @@ namespace UDPMessager
         /// </summary>
         /// <param name="length"></param>
         /// <returns></returns>
-        private string GetFileSizeInfo(long length)
+        internal static string GetFileSizeInfo(long length)
         {
             if (length < 1024)
             {

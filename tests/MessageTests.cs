@@ -122,13 +122,13 @@ namespace UDPMessager.Tests
                 self.Sender.SendString(Msg.ZMsg3, "文本", to, Port);
                 self.Sender.SendString(Msg.ZMsg4, "回复", to, Port);
                 self.Sender.SendString(Msg.ZMsg5, "c|C", to, Port);
-                self.Sender.SendBytes(Msg.ZMsg6, Concat(BitConverter.GetBytes(7), BitConverter.GetBytes(20000L), name), to, Port);
-                self.Sender.SendBytes(Msg.ZMsg7, Concat(BitConverter.GetBytes(7), BitConverter.GetBytes(1)), to, Port);
-                self.Sender.SendBytes(Msg.ZMsg8, Concat(BitConverter.GetBytes(7), BitConverter.GetBytes(2), new byte[] { 1, 2, 3 }), to, Port);
+                self.Sender.SendBytes(Msg.ZMsg6, Peer.Concat(BitConverter.GetBytes(7), BitConverter.GetBytes(20000L), name), to, Port);
+                self.Sender.SendBytes(Msg.ZMsg7, Peer.Concat(BitConverter.GetBytes(7), BitConverter.GetBytes(1)), to, Port);
+                self.Sender.SendBytes(Msg.ZMsg8, Peer.Concat(BitConverter.GetBytes(7), BitConverter.GetBytes(2), new byte[] { 1, 2, 3 }), to, Port);
                 self.Sender.SendInt(Msg.ZMsg9, 7, to, Port);
                 self.Sender.SendInt(Msg.ZMsg10, 8, to, Port);
                 self.Sender.SendInt(Msg.ZMsg11, 9, to, Port);
-                self.Sender.SendBytes(Msg.ZMsg12, Concat(BitConverter.GetBytes(7), BitConverter.GetBytes(3)), to, Port);
+                self.Sender.SendBytes(Msg.ZMsg12, Peer.Concat(BitConverter.GetBytes(7), BitConverter.GetBytes(3)), to, Port);
                 foreach (string e in new[] {
                     "Login " + from + " a|A", "LoginBack " + from + " b|B", "TxtMessageReceived " + from + " 文本",
                     "TxtMessageBack " + from + " 回复", "Logout " + from + " c|C", "AskSendFile " + from + " 7 20000 报告.doc",
@@ -142,11 +142,6 @@ namespace UDPMessager.Tests
             {
                 self.Stop();
             }
-        }
-
-        internal static byte[] Concat(params byte[][] parts)
-        {
-            return parts.SelectMany(p => p).ToArray();
         }
     }
 }

@@ -23,6 +23,8 @@ namespace UDPMessager.Tests
 
         static Peer()
         {
+            //测试线程不处理窗体消息，不能让窗体装上 WindowsFormsSynchronizationContext，否则 xunit 在测试之间会卡住
+            WindowsFormsSynchronizationContext.AutoInstall = false;
             //测试只用回环地址：登录和退出信息“广播”给 127.0.0.2
             Settings.Default["Port"] = Port = 11100;
             Settings.Default["BroadcastIP"] = "127.0.0.2";
@@ -117,6 +119,11 @@ namespace UDPMessager.Tests
             Find(login, "comboBox1").Text = localIP;
             ((Button)Find(login, "button1")).PerformClick();
             return Application.OpenForms.OfType<frmMain>().Last();
+        }
+
+        public static byte[] Concat(params byte[][] parts)
+        {
+            return parts.SelectMany(p => p).ToArray();
         }
 
         public static Control Find(Form form, string name)

@@ -1,0 +1,162 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace UDPMessager.Tests
+{
+    public class FileTests
+    {
+        private static readonly Peer Bob = Peer.Remote;
+        private static readonly int Port = Peer.Port;
+
+        [Fact]
+        public void SendFileArrivesIntactAndRefusalAndCancelsReachTheOtherSide()
+        {
+            Peer alice = new Peer("127.0.0.5");
+            string from = alice.IP + ":" + Port;
+            string path = Path.GetTempFileName();
+            byte[] content = new byte[9216 * 3 + 1000];
+            new Random(1).NextBytes(content);
+            File.WriteAllBytes(path, content);
+            //接收端：按顺序写入分包并回复；第2个分包第一次到达时当作丢失，重复上一个回复
+            MemoryStream received = new MemoryStream();
+            int acceptedUid = 0;
+            bool lost = false;
+            SendFileDataEventHandler receive = (ip, port, data, uid, part) =>
+            {
+                if (uid != acceptedUid)
+                {
+                    return;
+                }
+                if (part == 2 && !lost)
+                {
+                    lost = true;
+                    part = 1;
+                }
+                else if (received.Length == (long)(part - 1) * 9216)
+                {
+                    received.Write(data, 0, data.Length);
+                }
+                Bob.Sender.SendBytes(Msg.ZMsg12, Peer.Concat(BitConverter.GetBytes(uid), BitConverter.GetBytes(part)), ip, port);
+                if (received.Length == content.Length)
+                {
+                    Bob.Sender.SendInt(Msg.ZMsg9, uid, ip, port);
+                }
+            };
+            Bob.Deal.SendFileData += receive;
+            try
+            {
+                frmSendFile send = Open(alice, path, 1);
+                acceptedUid = AskedUid(from, content.Length, Path.GetFileName(path));
+                Reply(Msg.ZMsg7, acceptedUid, 1);
+                WaitForStatus(send, "文件发送完毕");
+                Assert.True(lost);
+                Assert.Equal(content, received.ToArray());
+                send.Close();
+
+                send = Open(alice, path, 2);
+                Reply(Msg.ZMsg7, AskedUid(from, content.Length, Path.GetFileName(path)), 0);
+                WaitForStatus(send, "对方拒绝接收文件");
+                send.Close();
+
+                send = Open(alice, path, 3);
+                int uid = AskedUid(from, content.Length, Path.GetFileName(path));
+                Reply(Msg.ZMsg7, uid, 1);
+                Peer.Until(() => Bob.Events("SendFileData " + from + " " + uid + " 1 ").Length == 1);
+                Bob.Sender.SendInt(Msg.ZMsg11, uid, alice.IP, Port);
+                WaitForStatus(send, "对方已取消接收文件");
+                send.Close();
+
+                send = Open(alice, path, 4);
+                uid = AskedUid(from, content.Length, Path.GetFileName(path));
+                Button button = (Button)Peer.Find(send, "button1");
+                button.PerformClick();
+                Bob.WaitFor("SendFileStop " + from + " " + uid);
+                Assert.Equal("已取消发送文件", Peer.Find(send, "label3").Text);
+                Assert.Equal("关闭", button.Text);
+                button.PerformClick();
+                Assert.True(send.IsDisposed);
+            }
+            finally
+            {
+                Bob.Deal.SendFileData -= receive;
+                alice.Stop();
+                File.Delete(path);
+            }
+
+            //对 alice 的回复
+            void Reply(Msg msg, int uid, int result)
+            {
+                Bob.Sender.SendBytes(msg, Peer.Concat(BitConverter.GetBytes(uid), BitConverter.GetBytes(result)), alice.IP, Port);
+            }
+        }
+
+        [Fact]
+        public void ReceiveFileRefusalAndSendersStopReachTheOtherSide()
+        {
+            frmMain alice = Peer.Login("127.0.0.6");
+            try
+            {
+                string aliceIP = "127.0.0.6";
+                Bob.Sender.SendString(Msg.ZMsg2, "bob|BOBPC", aliceIP, Port);
+                Peer.Until(() => ((ListView)Peer.Find(alice, "listView1")).Items.Count == 1);
+
+                frmReceiveFile receive = Ask(aliceIP, 11);
+                Assert.Equal("发送者：bob(BOBPC)", Peer.Find(receive, "label1").Text);
+                ((Button)Peer.Find(receive, "button1")).PerformClick();
+                Bob.WaitFor("AskSendFileBack " + aliceIP + ":" + Port + " 11 0");
+                receive.Close();
+
+                receive = Ask(aliceIP, 12);
+                Bob.Sender.SendInt(Msg.ZMsg10, 12, aliceIP, Port);
+                Peer.Until(() => Peer.Find(receive, "label3").Text == "对方已中止发送文件");
+                Assert.Equal("关闭", Peer.Find(receive, "button1").Text);
+                receive.Close();
+            }
+            finally
+            {
+                alice.Close();
+            }
+        }
+
+        /// <summary>
+        /// 像 frmMain 一样打开发送文件窗体，等待接收端收到第 n 个请求
+        /// </summary>
+        private static frmSendFile Open(Peer alice, string path, int n)
+        {
+            frmSendFile send = new frmSendFile(Bob.IP, Port, "bob", "BOBPC", path, alice.Sender, alice.Deal);
+            send.Show();
+            Peer.Until(() => Bob.Events("AskSendFile " + alice.IP + ":" + Port).Length == n);
+            return send;
+        }
+
+        /// <summary>
+        /// 最后一个发送文件请求的uid，并检查文件长度和文件名
+        /// </summary>
+        private static int AskedUid(string from, long length, string name)
+        {
+            string[] ask = Bob.Events("AskSendFile " + from).Last().Split(' ');
+            Assert.Equal(new[] { length.ToString(), name }, ask.Skip(3));
+            return int.Parse(ask[2]);
+        }
+
+        private static void WaitForStatus(Form form, string status)
+        {
+            Peer.Until(() => Peer.Find(form, "label3").Text == status);
+            Assert.Equal("关闭", Peer.Find(form, "button1").Text);
+        }
+
+        /// <summary>
+        /// bob 请求发送文件给 alice，返回 frmMain 打开的接收文件窗体
+        /// </summary>
+        private static frmReceiveFile Ask(string aliceIP, int uid)
+        {
+            Bob.Sender.SendBytes(Msg.ZMsg6, Peer.Concat(BitConverter.GetBytes(uid), BitConverter.GetBytes(20000L),
+                System.Text.Encoding.Unicode.GetBytes("a.txt")), aliceIP, Port);
+            Peer.Until(() => Application.OpenForms.OfType<frmReceiveFile>().Count() == 1);
+            return Application.OpenForms.OfType<frmReceiveFile>().Single();
+        }
+    }
+}
