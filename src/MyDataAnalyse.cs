@@ -57,6 +57,9 @@ namespace UDPMessager
                         break;
                         //发送文件图标（请求发送文件）
                     case Msg.ZMsg6:
+                        //数据不完整时丢弃，否则转换出错会结束分析线程
+                        if (rawData.Length < 13)
+                            break;
                         int uid0 = BitConverter.ToInt32(rawData.Buffer, 1);
                         long l = BitConverter.ToInt64(rawData.Buffer, 5);
                         string fileName = Encoding.Unicode.GetString(rawData.Buffer, 13, rawData.Length - 13);
@@ -64,12 +67,16 @@ namespace UDPMessager
                         break;
                         //接收文件图标（发送文件回复）
                     case Msg.ZMsg7:
+                        if (rawData.Length < 9)
+                            break;
                         int uid = BitConverter.ToInt32(rawData.Buffer,1);
                         int result = BitConverter.ToInt32(rawData.Buffer,5);
                         this.OnAnalysed(msg, new Object[] {uid,result },remoteIP,remotePort);
                         break;
                         //数据图标（发送文件数据）
                     case Msg.ZMsg8:
+                        if (rawData.Length < 9)
+                            break;
                         int uid1 = BitConverter.ToInt32(rawData.Buffer, 1);
                         int part = BitConverter.ToInt32(rawData.Buffer, 5);
                         byte[] datas = new byte[rawData.Length - 9];
@@ -78,21 +85,29 @@ namespace UDPMessager
                         break;
                         //完成图标（接收文件完毕）
                     case Msg.ZMsg9:
+                        if (rawData.Length < 5)
+                            break;
                         int uid2 = BitConverter.ToInt32(rawData.Buffer, 1);
                         this.OnAnalysed(msg, uid2,remoteIP,remotePort);
                         break;
                         //停止图标（发送文件中止）
                     case Msg.ZMsg10:
+                        if (rawData.Length < 5)
+                            break;
                         int uid3 = BitConverter.ToInt32(rawData.Buffer, 1);
                         this.OnAnalysed(msg,uid3,remoteIP,remotePort);
                         break;
                         //停止图标（接收文件中止）
                     case Msg.ZMsg11:
+                        if (rawData.Length < 5)
+                            break;
                         int uid4 = BitConverter.ToInt32(rawData.Buffer, 1);
                         this.OnAnalysed(msg, uid4, remoteIP, remotePort);
                         break;
                         //接收文件数据回复
                     case Msg.ZMsg12: //跟Msg7相同
+                        if (rawData.Length < 9)
+                            break;
                         int uid5 = BitConverter.ToInt32(rawData.Buffer, 1);
                         int part1 = BitConverter.ToInt32(rawData.Buffer, 5);
                         this.OnAnalysed(msg, new object[] { uid5, part1 }, remoteIP, remotePort);

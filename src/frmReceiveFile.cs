@@ -133,7 +133,7 @@ namespace UDPMessager
                 }
                 this.BeginInvoke(new Action(() =>
                     {
-                        progressBar1.Value = (int)((double)_received / _length * 100);
+                        progressBar1.Value = (int)((double)_received / Math.Max(_length, 1) * 100);
                         label3.Text = "正在接收...(" + GetFileSizeInfo(_received) + "/" + GetFileSizeInfo(_length) + ")";
                         if (_received == _length)
                         {
@@ -201,6 +201,7 @@ namespace UDPMessager
                 _state = 3;
                 label3.Text = "已取消接收文件";
                 button1.Text = "关闭";
+                timer.Stop();
                 _bw.Close();
                 progressBar1.Visible = false;
                 _udpSender.SendBytes(Msg.ZMsg11, BitConverter.GetBytes(_uid), _remoteIP,_remotePort);
@@ -262,6 +263,7 @@ namespace UDPMessager
             if (_state == 1)
             {
                 _state = 3;
+                timer.Stop();
                 _bw.Close();
                 label3.Text = "已取消接收文件";
                 button1.Text = "关闭";

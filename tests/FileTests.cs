@@ -94,7 +94,7 @@ namespace UDPMessager.Tests
         }
 
         [Fact]
-        public void ReceiveFileRefusalAndSendersStopReachTheOtherSide()
+        public void ReceiveFileRefusalSendersStopAndClosingMidwayReachTheOtherSide()
         {
             frmMain alice = Peer.Login("127.0.0.6");
             try
@@ -114,6 +114,21 @@ namespace UDPMessager.Tests
                 Peer.Until(() => Peer.Find(receive, "label3").Text == "对方已中止发送文件");
                 Assert.Equal("关闭", Peer.Find(receive, "button1").Text);
                 receive.Close();
+
+                //接收中关闭窗体：通知对方，之后不再发送接收回复
+                receive = Ask(aliceIP, 13);
+                string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
+                Accept(receive, path);
+                Bob.WaitFor("AskSendFileBack " + aliceIP + ":" + Port + " 13 1");
+                Bob.Sender.SendBytes(Msg.ZMsg8, Peer.Concat(BitConverter.GetBytes(13), BitConverter.GetBytes(1), new byte[9216]), aliceIP, Port);
+                Bob.WaitFor("SendFileDataBack " + aliceIP + ":" + Port + " 13 1");
+                receive.Close();
+                Bob.WaitFor("ReceiveFileStop " + aliceIP + ":" + Port + " 13");
+                DateTime end = DateTime.Now.AddSeconds(3);
+                Peer.Until(() => DateTime.Now > end);
+                Assert.Single(Bob.Events("SendFileDataBack " + aliceIP + ":" + Port + " 13 "));
+                Assert.Equal(9216, new FileInfo(path).Length);
+                File.Delete(path);
             }
             finally
             {
@@ -146,6 +161,27 @@ namespace UDPMessager.Tests
         {
             Peer.Until(() => Peer.Find(form, "label3").Text == status);
             Assert.Equal("关闭", Peer.Find(form, "button1").Text);
+        }
+
+        /// <summary>
+        /// 像用户一样点“接收”，在（Mono 的）保存对话框中填入 path 并保存
+        /// </summary>
+        private static void Accept(frmReceiveFile receive, string path)
+        {
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Save As");
+                if (dialog != null)
+                {
+                    timer.Stop();
+                    dialog.Controls.OfType<ComboBox>().Single(c => c.Text == "a.txt").Text = path;
+                    dialog.Controls.OfType<Button>().Single(b => b.Text == "Save").PerformClick();
+                }
+            };
+            timer.Start();
+            ((Button)Peer.Find(receive, "button2")).PerformClick();
+            timer.Dispose();
         }
 
         /// <summary>

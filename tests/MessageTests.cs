@@ -117,6 +117,11 @@ namespace UDPMessager.Tests
             {
                 string to = self.IP, from = to + ":" + Port;
                 byte[] name = Encoding.Unicode.GetBytes("报告.doc");
+                //不完整的文件信息被丢弃，之后的信息照常分析
+                foreach (Msg kind in new[] { Msg.ZMsg6, Msg.ZMsg7, Msg.ZMsg8, Msg.ZMsg9, Msg.ZMsg10, Msg.ZMsg11, Msg.ZMsg12 })
+                {
+                    self.Sender.SendBytes(kind, new byte[] { 1 }, to, Port);
+                }
                 self.Sender.SendString(Msg.ZMsg1, "a|A", to, Port);
                 self.Sender.SendString(Msg.ZMsg2, "b|B", to, Port);
                 self.Sender.SendString(Msg.ZMsg3, "文本", to, Port);
