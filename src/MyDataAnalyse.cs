@@ -31,32 +31,32 @@ namespace UDPMessager
                 switch (msg)
                 {
                         //登录信息
-                    case Msg.ZMsg1:
+                    case Msg.Login:
                         string returnText = Encoding.Unicode.GetString(rawData.Buffer, 1, rawData.Length - 1);
                         this.OnAnalysed(msg, returnText,remoteIP,remotePort);
                         break;
                         //登录回应
-                    case Msg.ZMsg2:
+                    case Msg.LoginBack:
                         returnText = Encoding.Unicode.GetString(rawData.Buffer, 1, rawData.Length - 1);
                         this.OnAnalysed(msg, returnText, remoteIP, remotePort);
                         break;
                         //发送文本信息
-                    case Msg.ZMsg3:
+                    case Msg.TxtMessage:
                         returnText = Encoding.Unicode.GetString(rawData.Buffer, 1, rawData.Length - 1);
                         this.OnAnalysed(msg,returnText,remoteIP,remotePort);
                         break;
                         //发送文本回复
-                    case Msg.ZMsg4:
+                    case Msg.TxtMessageBack:
                         returnText = Encoding.Unicode.GetString(rawData.Buffer, 1, rawData.Length - 1);
                         this.OnAnalysed(msg,returnText,remoteIP,remotePort);
                         break;
                         //退出
-                    case Msg.ZMsg5:
+                    case Msg.Logout:
                         returnText = Encoding.Unicode.GetString(rawData.Buffer, 1, rawData.Length - 1);
                         this.OnAnalysed(msg,returnText,remoteIP,remotePort);
                         break;
                         //发送文件图标（请求发送文件）
-                    case Msg.ZMsg6:
+                    case Msg.AskSendFile:
                         //数据不完整时丢弃，否则转换出错会结束分析线程
                         if (rawData.Length < 13)
                             break;
@@ -66,7 +66,7 @@ namespace UDPMessager
                         this.OnAnalysed(msg, new Object[] {uid0,l,fileName },remoteIP,remotePort);
                         break;
                         //接收文件图标（发送文件回复）
-                    case Msg.ZMsg7:
+                    case Msg.AskSendFileBack:
                         if (rawData.Length < 9)
                             break;
                         int uid = BitConverter.ToInt32(rawData.Buffer,1);
@@ -74,7 +74,7 @@ namespace UDPMessager
                         this.OnAnalysed(msg, new Object[] {uid,result },remoteIP,remotePort);
                         break;
                         //数据图标（发送文件数据）
-                    case Msg.ZMsg8:
+                    case Msg.SendFileData:
                         if (rawData.Length < 9)
                             break;
                         int uid1 = BitConverter.ToInt32(rawData.Buffer, 1);
@@ -84,28 +84,28 @@ namespace UDPMessager
                         this.OnAnalysed(msg, new Object[] { uid1, part, datas }, remoteIP, remotePort);
                         break;
                         //完成图标（接收文件完毕）
-                    case Msg.ZMsg9:
+                    case Msg.ReceiveFileOK:
                         if (rawData.Length < 5)
                             break;
                         int uid2 = BitConverter.ToInt32(rawData.Buffer, 1);
                         this.OnAnalysed(msg, uid2,remoteIP,remotePort);
                         break;
                         //停止图标（发送文件中止）
-                    case Msg.ZMsg10:
+                    case Msg.SendFileStop:
                         if (rawData.Length < 5)
                             break;
                         int uid3 = BitConverter.ToInt32(rawData.Buffer, 1);
                         this.OnAnalysed(msg,uid3,remoteIP,remotePort);
                         break;
                         //停止图标（接收文件中止）
-                    case Msg.ZMsg11:
+                    case Msg.ReceiveFileStop:
                         if (rawData.Length < 5)
                             break;
                         int uid4 = BitConverter.ToInt32(rawData.Buffer, 1);
                         this.OnAnalysed(msg, uid4, remoteIP, remotePort);
                         break;
                         //接收文件数据回复
-                    case Msg.ZMsg12: //跟Msg7相同
+                    case Msg.SendFileDataBack: //跟AskSendFileBack相同
                         if (rawData.Length < 9)
                             break;
                         int uid5 = BitConverter.ToInt32(rawData.Buffer, 1);

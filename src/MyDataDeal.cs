@@ -123,42 +123,42 @@ namespace UDPMessager
             switch (data.Msg)
             {
                     //处理登录信息
-                case Msg.ZMsg1:
+                case Msg.Login:
                     if (Login != null)
                     {
                         Login(data.RemoteIP, data.RemotePort,data.Content.ToString());
                     }
                     break;
                     //处理登录回复信息
-                case Msg.ZMsg2:
+                case Msg.LoginBack:
                     if (LoginBack != null)
                     {
                         LoginBack(data.RemoteIP, data.RemotePort, data.Content.ToString());
                     }
                     break;
                     //处理文本信息
-                case Msg.ZMsg3:
+                case Msg.TxtMessage:
                     if (TxtMessageReceived != null)
                     {
                         TxtMessageReceived(data.RemoteIP, data.RemotePort, data.Content.ToString());
                     }
                     break;
                     //处理文本信息回复
-                case Msg.ZMsg4:
+                case Msg.TxtMessageBack:
                     if (TxtMessageBack != null)
                     {
                         TxtMessageBack(data.RemoteIP, data.RemotePort, data.Content.ToString());
                     }
                     break;
                     //处理退出信息
-                case Msg.ZMsg5:
+                case Msg.Logout:
                     if (Logout != null)
                     {
                         Logout(data.RemoteIP, data.RemotePort, data.Content.ToString());
                     }
                     break;
                     //处理发送文件图标
-                case Msg.ZMsg6:
+                case Msg.AskSendFile:
                     if (AskSendFile != null)
                     {
                         object[] objs = data.Content as object[];
@@ -169,7 +169,7 @@ namespace UDPMessager
                     }
                     break;
                     //处理接收文件图标
-                case Msg.ZMsg7:
+                case Msg.AskSendFileBack:
                     if (AskSendFileBack != null)
                     {
                         object[] objs = data.Content as object[];
@@ -179,7 +179,7 @@ namespace UDPMessager
                     }
                     break;
                     //处理文件数据图标
-                case Msg.ZMsg8:
+                case Msg.SendFileData:
                     if (SendFileData != null)
                     {
                         object[] objs = data.Content as object[];
@@ -190,7 +190,7 @@ namespace UDPMessager
                     }
                     break;
                     //处理接收文件完毕图标
-                case Msg.ZMsg9:
+                case Msg.ReceiveFileOK:
                     if (ReceiveFileOK != null)
                     {
                         int uid = (int)data.Content;
@@ -198,7 +198,7 @@ namespace UDPMessager
                     }
                     break;
                     //处理文件发送中止图标
-                case Msg.ZMsg10:
+                case Msg.SendFileStop:
                     if (SendFileStop != null)
                     {
                         int uid = (int)data.Content;
@@ -206,7 +206,7 @@ namespace UDPMessager
                     }
                     break;
                     //处理文件接收中止图标
-                case Msg.ZMsg11:
+                case Msg.ReceiveFileStop:
                     if (ReceiveFileStop != null)
                     {
                         int uid = (int)data.Content;
@@ -214,7 +214,7 @@ namespace UDPMessager
                     }
                     break;
                     //处理文件数据回复图标
-                case Msg.ZMsg12:
+                case Msg.SendFileDataBack:
                     if (SendFileDataBack != null)
                     {
                         object[] objs = data.Content as object[];

@@ -66,7 +66,7 @@ namespace UDPMessager
             frm.FormClosed += delegate { this.Close(); };
             this.Hide();
             frm.Show();
-            udpSender.SendString(Msg.ZMsg1, loginInfo, Settings.Default.BroadcastIP, port);
+            udpSender.SendString(Msg.Login, loginInfo, Settings.Default.BroadcastIP, port);
         }
     }
 }

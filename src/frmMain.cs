@@ -51,7 +51,7 @@ namespace UDPMessager
         /// </summary>
         void _dataDeal_Login(string remoteIP, int remotePort, string remoteName)
         {
-            _udpSender.SendString(Msg.ZMsg2, _loginInfo, remoteIP, remotePort);
+            _udpSender.SendString(Msg.LoginBack, _loginInfo, remoteIP, remotePort);
             this.BeginInvoke(new Action(() => AddUser(remoteIP, remotePort, remoteName)));
         }
 
@@ -76,7 +76,7 @@ namespace UDPMessager
         /// </summary>
         void _dataDeal_TxtMessageReceived(string remoteIP, int remotePort, string txtMsg)
         {
-            _udpSender.SendString(Msg.ZMsg4, txtMsg, remoteIP, remotePort);
+            _udpSender.SendString(Msg.TxtMessageBack, txtMsg, remoteIP, remotePort);
             this.BeginInvoke(new Action(() => AddMessage(GetUserName(remoteIP, remotePort) + " 说：" + txtMsg)));
         }
 
@@ -154,7 +154,7 @@ namespace UDPMessager
             {
                 return;
             }
-            _udpSender.SendString(Msg.ZMsg3, txtMsg, item.SubItems[2].Text, (int)item.Tag);
+            _udpSender.SendString(Msg.TxtMessage, txtMsg, item.SubItems[2].Text, (int)item.Tag);
             AddMessage("我对 " + item.Text + " 说：" + txtMsg);
             textBox2.Clear();
         }
@@ -197,7 +197,7 @@ namespace UDPMessager
         /// </summary>
         private void frmMain_FormClosing(object sender, FormClosingEventArgs e)
         {
-            _udpSender.SendString(Msg.ZMsg5, _loginInfo, Settings.Default.BroadcastIP, Settings.Default.Port);
+            _udpSender.SendString(Msg.Logout, _loginInfo, Settings.Default.BroadcastIP, Settings.Default.Port);
             _dataAnalyse.Stop();
             _dataDeal.Stop();
         }

@@ -69,7 +69,7 @@ namespace UDPMessager
         {
             if ((DateTime.Now - _lastReceivedTime).TotalMilliseconds > 2000)
             {
-                _udpSender.SendBytes(Msg.ZMsg12, GetSendFileBackInfo(), _remoteIP,_remotePort);
+                _udpSender.SendBytes(Msg.SendFileDataBack, GetSendFileBackInfo(), _remoteIP,_remotePort);
                 _lastReceivedTime = DateTime.Now;
             }
         }
@@ -124,10 +124,10 @@ namespace UDPMessager
                 this._bw.Write(data, 0, data.Length);
                 this._currentpart++;
                 _lastReceivedTime = DateTime.Now;
-                _udpSender.SendBytes(Msg.ZMsg12, GetSendFileBackInfo(), this._remoteIP, _remotePort );
+                _udpSender.SendBytes(Msg.SendFileDataBack, GetSendFileBackInfo(), this._remoteIP, _remotePort );
                 if (this._received == this._length)
                 {
-                    _udpSender.SendBytes(Msg.ZMsg9, BitConverter.GetBytes(this._uid), this._remoteIP,_remotePort);
+                    _udpSender.SendBytes(Msg.ReceiveFileOK, BitConverter.GetBytes(this._uid), this._remoteIP,_remotePort);
                     timer.Stop();
                     this._bw.Close();
                 }
@@ -179,7 +179,7 @@ namespace UDPMessager
                         this.button1.Text = "取消";
                         this.timer.Start();
                         //发送消息
-                      this._udpSender.SendBytes(Msg.ZMsg7, GetReplyResult(1),_remoteIP,_remotePort);
+                      this._udpSender.SendBytes(Msg.AskSendFileBack, GetReplyResult(1),_remoteIP,_remotePort);
                     }
                 }
 
@@ -194,7 +194,7 @@ namespace UDPMessager
                 label3.Text = "已拒绝接收文件";
                 button2.Visible = false;
                 button1.Text = "关闭";
-                _udpSender.SendBytes(Msg.ZMsg7,GetReplyResult(0),_remoteIP,_remotePort);
+                _udpSender.SendBytes(Msg.AskSendFileBack,GetReplyResult(0),_remoteIP,_remotePort);
             }
             else if (_state == 1)
             {
@@ -204,7 +204,7 @@ namespace UDPMessager
                 timer.Stop();
                 _bw.Close();
                 progressBar1.Visible = false;
-                _udpSender.SendBytes(Msg.ZMsg11, BitConverter.GetBytes(_uid), _remoteIP,_remotePort);
+                _udpSender.SendBytes(Msg.ReceiveFileStop, BitConverter.GetBytes(_uid), _remoteIP,_remotePort);
             }
             else if (_state == 2)
             {
@@ -258,7 +258,7 @@ namespace UDPMessager
                 label3.Text = "已拒绝接收文件";
                 button2.Visible = false;
                 button1.Text = "关闭";
-                _udpSender.SendBytes(Msg.ZMsg7, GetReplyResult(0), _remoteIP,_remotePort);
+                _udpSender.SendBytes(Msg.AskSendFileBack, GetReplyResult(0), _remoteIP,_remotePort);
             }
             if (_state == 1)
             {
@@ -268,7 +268,7 @@ namespace UDPMessager
                 label3.Text = "已取消接收文件";
                 button1.Text = "关闭";
                 progressBar1.Visible = false;
-                _udpSender.SendBytes(Msg.ZMsg11, BitConverter.GetBytes(_uid), _remoteIP,_remotePort);
+                _udpSender.SendBytes(Msg.ReceiveFileStop, BitConverter.GetBytes(_uid), _remoteIP,_remotePort);
             }
         }
 

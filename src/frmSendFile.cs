@@ -74,7 +74,7 @@ namespace UDPMessager
             Buffer.BlockCopy(BitConverter.GetBytes(_uid), 0, buffer, 0, 4);
             Buffer.BlockCopy(BitConverter.GetBytes(_length), 0, buffer, 4, 8);
             Buffer.BlockCopy(bName, 0, buffer, 12, bName.Length);
-            _udpSender.SendBytes(Msg.ZMsg6, buffer, _remoteIP, _remotePort);
+            _udpSender.SendBytes(Msg.AskSendFile, buffer, _remoteIP, _remotePort);
         }
 
         /// <summary>
@@ -174,7 +174,7 @@ namespace UDPMessager
             Buffer.BlockCopy(BitConverter.GetBytes(_uid), 0, buffer, 0, 4);
             Buffer.BlockCopy(BitConverter.GetBytes(part), 0, buffer, 4, 4);
             Buffer.BlockCopy(data, 0, buffer, 8, data.Length);
-            _udpSender.SendBytes(Msg.ZMsg8, buffer, _remoteIP, _remotePort);
+            _udpSender.SendBytes(Msg.SendFileData, buffer, _remoteIP, _remotePort);
         }
 
         /// <summary>
@@ -229,7 +229,7 @@ namespace UDPMessager
             {
                 return false;
             }
-            _udpSender.SendBytes(Msg.ZMsg10, BitConverter.GetBytes(_uid), _remoteIP, _remotePort);
+            _udpSender.SendBytes(Msg.SendFileStop, BitConverter.GetBytes(_uid), _remoteIP, _remotePort);
             ShowEnd("已取消发送文件");
             return true;
         }

@@ -39,10 +39,10 @@ namespace UDPMessager.Tests
                 {
                     received.Write(data, 0, data.Length);
                 }
-                Bob.Sender.SendBytes(Msg.ZMsg12, Peer.Concat(BitConverter.GetBytes(uid), BitConverter.GetBytes(part)), ip, port);
+                Bob.Sender.SendBytes(Msg.SendFileDataBack, Peer.Concat(BitConverter.GetBytes(uid), BitConverter.GetBytes(part)), ip, port);
                 if (received.Length == content.Length)
                 {
-                    Bob.Sender.SendInt(Msg.ZMsg9, uid, ip, port);
+                    Bob.Sender.SendInt(Msg.ReceiveFileOK, uid, ip, port);
                 }
             };
             Bob.Deal.SendFileData += receive;
@@ -50,22 +50,22 @@ namespace UDPMessager.Tests
             {
                 frmSendFile send = Open(alice, path, 1);
                 acceptedUid = AskedUid(from, content.Length, Path.GetFileName(path));
-                Reply(Msg.ZMsg7, acceptedUid, 1);
+                Reply(Msg.AskSendFileBack, acceptedUid, 1);
                 WaitForStatus(send, "文件发送完毕");
                 Assert.True(lost);
                 Assert.Equal(content, received.ToArray());
                 send.Close();
 
                 send = Open(alice, path, 2);
-                Reply(Msg.ZMsg7, AskedUid(from, content.Length, Path.GetFileName(path)), 0);
+                Reply(Msg.AskSendFileBack, AskedUid(from, content.Length, Path.GetFileName(path)), 0);
                 WaitForStatus(send, "对方拒绝接收文件");
                 send.Close();
 
                 send = Open(alice, path, 3);
                 int uid = AskedUid(from, content.Length, Path.GetFileName(path));
-                Reply(Msg.ZMsg7, uid, 1);
+                Reply(Msg.AskSendFileBack, uid, 1);
                 Peer.Until(() => Bob.Events("SendFileData " + from + " " + uid + " 1 ").Length == 1);
-                Bob.Sender.SendInt(Msg.ZMsg11, uid, alice.IP, Port);
+                Bob.Sender.SendInt(Msg.ReceiveFileStop, uid, alice.IP, Port);
                 WaitForStatus(send, "对方已取消接收文件");
                 send.Close();
 
@@ -100,7 +100,7 @@ namespace UDPMessager.Tests
             try
             {
                 string aliceIP = "127.0.0.6";
-                Bob.Sender.SendString(Msg.ZMsg2, "bob|BOBPC", aliceIP, Port);
+                Bob.Sender.SendString(Msg.LoginBack, "bob|BOBPC", aliceIP, Port);
                 Peer.Until(() => ((ListView)Peer.Find(alice, "listView1")).Items.Count == 1);
 
                 frmReceiveFile receive = Ask(aliceIP, 11);
@@ -110,7 +110,7 @@ namespace UDPMessager.Tests
                 receive.Close();
 
                 receive = Ask(aliceIP, 12);
-                Bob.Sender.SendInt(Msg.ZMsg10, 12, aliceIP, Port);
+                Bob.Sender.SendInt(Msg.SendFileStop, 12, aliceIP, Port);
                 Peer.Until(() => Peer.Find(receive, "label3").Text == "对方已中止发送文件");
                 Assert.Equal("关闭", Peer.Find(receive, "button1").Text);
                 receive.Close();
@@ -120,7 +120,7 @@ namespace UDPMessager.Tests
                 string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
                 Accept(receive, path);
                 Bob.WaitFor("AskSendFileBack " + aliceIP + ":" + Port + " 13 1");
-                Bob.Sender.SendBytes(Msg.ZMsg8, Peer.Concat(BitConverter.GetBytes(13), BitConverter.GetBytes(1), new byte[9216]), aliceIP, Port);
+                Bob.Sender.SendBytes(Msg.SendFileData, Peer.Concat(BitConverter.GetBytes(13), BitConverter.GetBytes(1), new byte[9216]), aliceIP, Port);
                 Bob.WaitFor("SendFileDataBack " + aliceIP + ":" + Port + " 13 1");
                 receive.Close();
                 Bob.WaitFor("ReceiveFileStop " + aliceIP + ":" + Port + " 13");
@@ -189,7 +189,7 @@ namespace UDPMessager.Tests
         /// </summary>
         private static frmReceiveFile Ask(string aliceIP, int uid)
         {
-            Bob.Sender.SendBytes(Msg.ZMsg6, Peer.Concat(BitConverter.GetBytes(uid), BitConverter.GetBytes(20000L),
+            Bob.Sender.SendBytes(Msg.AskSendFile, Peer.Concat(BitConverter.GetBytes(uid), BitConverter.GetBytes(20000L),
                 System.Text.Encoding.Unicode.GetBytes("a.txt")), aliceIP, Port);
             Peer.Until(() => Application.OpenForms.OfType<frmReceiveFile>().Count() == 1);
             return Application.OpenForms.OfType<frmReceiveFile>().Single();

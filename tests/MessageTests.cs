@@ -22,7 +22,7 @@ namespace UDPMessager.Tests
             try
             {
                 Bob.WaitFor("Login 127.0.0.1:" + Port + " " + AliceInfo);
-                Bob.Sender.SendString(Msg.ZMsg1, "bob|BOBPC", "127.0.0.1", Port);
+                Bob.Sender.SendString(Msg.Login, "bob|BOBPC", "127.0.0.1", Port);
                 Bob.WaitFor("LoginBack 127.0.0.1:" + Port + " " + AliceInfo);
                 ListView list = (ListView)Peer.Find(alice, "listView1");
                 Peer.Until(() => list.Items.ContainsKey(Bob.IP + ":" + Port));
@@ -46,7 +46,7 @@ namespace UDPMessager.Tests
                 TextBox area = (TextBox)Peer.Find(alice, "textBox1");
                 TextBox input = (TextBox)Peer.Find(alice, "textBox2");
                 Button send = (Button)Peer.Find(alice, "button1");
-                Bob.Sender.SendString(Msg.ZMsg2, "bob|BOBPC", "127.0.0.3", Port);
+                Bob.Sender.SendString(Msg.LoginBack, "bob|BOBPC", "127.0.0.3", Port);
                 Peer.Until(() => list.Items.Count == 1);
                 list.Items[0].Selected = true;
 
@@ -56,10 +56,10 @@ namespace UDPMessager.Tests
                 send.PerformClick();
                 Bob.WaitFor("TxtMessageReceived " + from + " 你好");
                 Assert.Single(Bob.Events("TxtMessageReceived " + from));
-                Bob.Sender.SendString(Msg.ZMsg4, "你好", "127.0.0.3", Port);
+                Bob.Sender.SendString(Msg.TxtMessageBack, "你好", "127.0.0.3", Port);
                 Peer.Until(() => area.Text.Contains("bob 已收到：你好"));
 
-                Bob.Sender.SendString(Msg.ZMsg3, "在吗", "127.0.0.3", Port);
+                Bob.Sender.SendString(Msg.TxtMessage, "在吗", "127.0.0.3", Port);
                 Bob.WaitFor("TxtMessageBack " + from + " 在吗");
                 Peer.Until(() => area.Text.Contains("bob 说：在吗"));
             }
@@ -74,9 +74,9 @@ namespace UDPMessager.Tests
         {
             frmMain alice = Peer.Login("127.0.0.4");
             ListView list = (ListView)Peer.Find(alice, "listView1");
-            Bob.Sender.SendString(Msg.ZMsg2, "bob|BOBPC", "127.0.0.4", Port);
+            Bob.Sender.SendString(Msg.LoginBack, "bob|BOBPC", "127.0.0.4", Port);
             Peer.Until(() => list.Items.Count == 1);
-            Bob.Sender.SendString(Msg.ZMsg5, "bob|BOBPC", "127.0.0.4", Port);
+            Bob.Sender.SendString(Msg.Logout, "bob|BOBPC", "127.0.0.4", Port);
             Peer.Until(() => list.Items.Count == 0);
 
             alice.Close();
@@ -118,22 +118,22 @@ namespace UDPMessager.Tests
                 string to = self.IP, from = to + ":" + Port;
                 byte[] name = Encoding.Unicode.GetBytes("报告.doc");
                 //不完整的文件信息被丢弃，之后的信息照常分析
-                foreach (Msg kind in new[] { Msg.ZMsg6, Msg.ZMsg7, Msg.ZMsg8, Msg.ZMsg9, Msg.ZMsg10, Msg.ZMsg11, Msg.ZMsg12 })
+                foreach (Msg kind in new[] { Msg.AskSendFile, Msg.AskSendFileBack, Msg.SendFileData, Msg.ReceiveFileOK, Msg.SendFileStop, Msg.ReceiveFileStop, Msg.SendFileDataBack })
                 {
                     self.Sender.SendBytes(kind, new byte[] { 1 }, to, Port);
                 }
-                self.Sender.SendString(Msg.ZMsg1, "a|A", to, Port);
-                self.Sender.SendString(Msg.ZMsg2, "b|B", to, Port);
-                self.Sender.SendString(Msg.ZMsg3, "文本", to, Port);
-                self.Sender.SendString(Msg.ZMsg4, "回复", to, Port);
-                self.Sender.SendString(Msg.ZMsg5, "c|C", to, Port);
-                self.Sender.SendBytes(Msg.ZMsg6, Peer.Concat(BitConverter.GetBytes(7), BitConverter.GetBytes(20000L), name), to, Port);
-                self.Sender.SendBytes(Msg.ZMsg7, Peer.Concat(BitConverter.GetBytes(7), BitConverter.GetBytes(1)), to, Port);
-                self.Sender.SendBytes(Msg.ZMsg8, Peer.Concat(BitConverter.GetBytes(7), BitConverter.GetBytes(2), new byte[] { 1, 2, 3 }), to, Port);
-                self.Sender.SendInt(Msg.ZMsg9, 7, to, Port);
-                self.Sender.SendInt(Msg.ZMsg10, 8, to, Port);
-                self.Sender.SendInt(Msg.ZMsg11, 9, to, Port);
-                self.Sender.SendBytes(Msg.ZMsg12, Peer.Concat(BitConverter.GetBytes(7), BitConverter.GetBytes(3)), to, Port);
+                self.Sender.SendString(Msg.Login, "a|A", to, Port);
+                self.Sender.SendString(Msg.LoginBack, "b|B", to, Port);
+                self.Sender.SendString(Msg.TxtMessage, "文本", to, Port);
+                self.Sender.SendString(Msg.TxtMessageBack, "回复", to, Port);
+                self.Sender.SendString(Msg.Logout, "c|C", to, Port);
+                self.Sender.SendBytes(Msg.AskSendFile, Peer.Concat(BitConverter.GetBytes(7), BitConverter.GetBytes(20000L), name), to, Port);
+                self.Sender.SendBytes(Msg.AskSendFileBack, Peer.Concat(BitConverter.GetBytes(7), BitConverter.GetBytes(1)), to, Port);
+                self.Sender.SendBytes(Msg.SendFileData, Peer.Concat(BitConverter.GetBytes(7), BitConverter.GetBytes(2), new byte[] { 1, 2, 3 }), to, Port);
+                self.Sender.SendInt(Msg.ReceiveFileOK, 7, to, Port);
+                self.Sender.SendInt(Msg.SendFileStop, 8, to, Port);
+                self.Sender.SendInt(Msg.ReceiveFileStop, 9, to, Port);
+                self.Sender.SendBytes(Msg.SendFileDataBack, Peer.Concat(BitConverter.GetBytes(7), BitConverter.GetBytes(3)), to, Port);
                 foreach (string e in new[] {
                     "Login " + from + " a|A", "LoginBack " + from + " b|B", "TxtMessageReceived " + from + " 文本",
                     "TxtMessageBack " + from + " 回复", "Logout " + from + " c|C", "AskSendFile " + from + " 7 20000 报告.doc",
