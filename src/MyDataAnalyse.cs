@@ -61,9 +61,9 @@ namespace UDPMessager
                         if (rawData.Length < 13)
                             break;
                         int uid0 = BitConverter.ToInt32(rawData.Buffer, 1);
-                        long l = BitConverter.ToInt64(rawData.Buffer, 5);
+                        long length = BitConverter.ToInt64(rawData.Buffer, 5);
                         string fileName = Encoding.Unicode.GetString(rawData.Buffer, 13, rawData.Length - 13);
-                        this.OnAnalysed(msg, new Object[] {uid0,l,fileName },remoteIP,remotePort);
+                        this.OnAnalysed(msg, new Object[] {uid0,length,fileName },remoteIP,remotePort);
                         break;
                         //接收文件图标（发送文件回复）
                     case Msg.AskSendFileBack:

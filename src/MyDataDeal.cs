@@ -16,14 +16,14 @@ namespace UDPMessager
     /// 文本发送委托
     /// </summary>
     /// <param name="remoteIP"></param>
-    /// <param name="remoteName"></param>
-    public delegate void TxtMessageReceivedEventHandler(string remoteIP, int remotePort, string remoteName);
+    /// <param name="txtMsg"></param>
+    public delegate void TxtMessageReceivedEventHandler(string remoteIP, int remotePort, string txtMsg);
     /// <summary>
     /// 文本回复委托
     /// </summary>
     /// <param name="remoteIP"></param>
-    /// <param name="remoteName"></param>
-    public delegate void TxtMessageBackEventHandler(string remoteIP, int remotePort, string remoteName);
+    /// <param name="txtMsgBack"></param>
+    public delegate void TxtMessageBackEventHandler(string remoteIP, int remotePort, string txtMsgBack);
     /// <summary>
     /// 退出程序委托
     /// </summary>
@@ -163,9 +163,9 @@ namespace UDPMessager
                     {
                         object[] objs = data.Content as object[];
                         int uid = (int)objs[0];
-                        long l = (long)objs[1];
+                        long length = (long)objs[1];
                         string fileName = objs[2].ToString();
-                        AskSendFile(data.RemoteIP,data.RemotePort,fileName,l,uid);
+                        AskSendFile(data.RemoteIP,data.RemotePort,fileName,length,uid);
                     }
                     break;
                     //处理接收文件图标
