@@ -67,10 +67,9 @@ namespace UDPMessager
         /// <param name="e"></param>
         private void _backDataDeal_DoWork(object sender, DoWorkEventArgs e)
         {
-            Data data = null;
             while (!this._backDataDeal.CancellationPending)
             {
-                data = null;
+                Data data = null;
                 lock (this._syncObj)
                 {
                     if (this._queueData.Count > 0)

@@ -234,7 +234,7 @@ namespace UDPMessager
             byte[] bUID = BitConverter.GetBytes(this._uid);
             byte[] buffer = new byte[bResult.Length + bUID.Length];
             Buffer.BlockCopy(bUID, 0, buffer, 0, bUID.Length);
-            Buffer.BlockCopy(bResult, 0, buffer, 4, bResult.Length);
+            Buffer.BlockCopy(bResult, 0, buffer, bUID.Length, bResult.Length);
             return buffer;
         }
 
