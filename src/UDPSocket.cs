@@ -74,36 +74,30 @@ namespace UDPMessager
         {
             Byte[] data = null;
             IPEndPoint ep = new IPEndPoint(IPAddress.Any, 0);
+            //一次接收只能结束一次、提交一次
+            try
+            {
+                data = this._udpSocket.EndReceive(receiveResult, ref ep);
+            }
+            catch (SocketException)
+            {
+                //之前发出的数据被对方拒绝（对方端口已关闭）时接收会出错，继续接收
+            }
+            this._udpSocket.BeginReceive(new AsyncCallback(OnReceived), AppData.IPList);
+            if (data == null)
+            {
+                return;
+            }
             if (!this._isLocal)
             {
-                try
-                {
-                    data = this._udpSocket.EndReceive(receiveResult, ref ep);
-                }
-                catch (SocketException)
-                {
-                    //之前发出的数据被对方拒绝（对方端口已关闭）时接收会出错，继续接收
-                }
-                this._udpSocket.BeginReceive(new AsyncCallback(OnReceived), AppData.IPList);
-                if (data != null)
-                    this.OnDataReceived(data, 0, data.Length, ep);
+                this.OnDataReceived(data, 0, data.Length, ep);
             }
             else
             {
                 List<IPAddress> ipList = receiveResult.AsyncState as List<IPAddress>;
-                //一次接收只能结束一次、提交一次
-                try
-                {
-                    data = this._udpSocket.EndReceive(receiveResult, ref ep);
-                }
-                catch (SocketException)
-                {
-                }
-                this._udpSocket.BeginReceive(new AsyncCallback(OnReceived), AppData.IPList);
                 foreach (IPAddress ip in ipList)
                 {
-                    if (data != null)
-                        this.OnDataReceived(data, 0, data.Length, ep);
+                    this.OnDataReceived(data, 0, data.Length, ep);
                     break;
                 }
             }
